@@ -341,9 +341,9 @@ public partial class BeamerUtilityWindow
             return;
         }
 
-        // Text that does not parse, such as an empty box, keeps the last valid height. Negative
-        // values are not rejected here.
-        if (!double.TryParse(textBox.Text, out var value))
+        // Text that does not parse, such as an empty box, or a negative value keeps the last valid
+        // height.
+        if (!double.TryParse(textBox.Text, out var value) || value < 0)
         {
             return;
         }
