@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -80,7 +79,7 @@ public partial class BeamerUtilityWindow
         {
             Text = Title,
             // ReSharper disable once AssignNullToNotNullAttribute
-            Icon = System.Drawing.Icon.ExtractAssociatedIcon(Path.GetFileName(Environment.GetCommandLineArgs()[0])),
+            Icon = System.Drawing.Icon.ExtractAssociatedIcon(Environment.GetCommandLineArgs()[0]),
             Visible = true
         };
         _notifyIcon.Click += handleNotifyIconOnClick;
