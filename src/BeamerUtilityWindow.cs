@@ -175,7 +175,7 @@ public partial class BeamerUtilityWindow
     private void handleStayOnTopTimerOnElapsed(object? sender, TimerElapsedEventArgs e)
     {
         // Dit event handler wordt (soms) aangeroepen als de _stayOnTopTimer al gestopt is
-        if (_stayOnTopTimer == null || !_nonPrimaryScreens.Any() || IsVisible || _isCloseMessageBoxOpen || !hasSecondaryScreen())
+        if (_stayOnTopTimer == null || IsVisible || _isCloseMessageBoxOpen)
         {
             return;
         }
@@ -229,8 +229,8 @@ public partial class BeamerUtilityWindow
             setupNonPrimaryScreens();
         });
 
-        // Runs only after the overlays exist, so the stay-on-top handler never sees an empty list
-        // once a beamer has been found.
+        // Runs only after the overlays exist, so the stay-on-top handler compares against the screen
+        // count that they were built for.
         _stayOnTopTimer!.Start();
     }
 
