@@ -49,11 +49,12 @@ public partial class BeamerWindow
             return;
         }
 
-        // Only the top-left corner is set; the size comes from maximizing on the screen that
-        // contains this point.
+        // Only the top-left corner is set, from screen pixels in WPF units; the size comes from
+        // maximizing on the screen that contains this point.
         var workingArea = secondaryScreen.WorkingArea;
+        var dpi = VisualTreeHelper.GetDpi(this);
 
-        Left = workingArea.Left;
-        Top = workingArea.Top;
+        Left = workingArea.Left / dpi.DpiScaleX;
+        Top = workingArea.Top / dpi.DpiScaleY;
     }
 }
