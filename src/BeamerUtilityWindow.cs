@@ -241,8 +241,8 @@ public partial class BeamerUtilityWindow
     /// </summary>
     private void setupNonPrimaryScreens()
     {
-        var allScreeens = Screen.AllScreens;
-        _allScreensCount = allScreeens.Length;
+        var allScreens = Screen.AllScreens;
+        _allScreensCount = allScreens.Length;
 
         foreach (var nonPrimaryScreen in _nonPrimaryScreens)
         {
@@ -251,7 +251,7 @@ public partial class BeamerUtilityWindow
 
         _nonPrimaryScreens.Clear();
 
-        foreach (var screen in allScreeens.Where(s => !s.Primary))
+        foreach (var screen in allScreens.Where(s => !s.Primary))
         {
             var nonPrimaryScreen = new NonPrimaryScreen(screen, _beamerWindowTopRectangleHeight, _beamerWindowTopRectangleFill);
             _nonPrimaryScreens.Add(nonPrimaryScreen);
