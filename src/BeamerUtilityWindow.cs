@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
+using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using NotifyIcon = System.Windows.Forms.NotifyIcon;
 using Screen = System.Windows.Forms.Screen;
-using TimerElapsedEventArgs = System.Timers.ElapsedEventArgs;
-using TimerElapsedEventHandler = System.Timers.ElapsedEventHandler;
-using TimerType = System.Timers.Timer;
 
 namespace BeamerUtility;
 
@@ -24,8 +22,8 @@ public partial class BeamerUtilityWindow
 {
     private NotifyIcon? _notifyIcon;
     private readonly List<NonPrimaryScreen> _nonPrimaryScreens;
-    private TimerType? _stayOnTopTimer;
-    private TimerType? _waitForBeamerTimer;
+    private Timer? _stayOnTopTimer;
+    private Timer? _waitForBeamerTimer;
     private bool _isCloseMessageBoxOpen;
 
     private double _beamerWindowTopRectangleHeight = 8;
@@ -96,10 +94,10 @@ public partial class BeamerUtilityWindow
         // tray icon.
         Hide();
 
-        _stayOnTopTimer = new TimerType(TimeSpan.FromSeconds(StayOnTopTimerIntervalInSeconds).TotalMilliseconds);
+        _stayOnTopTimer = new Timer(TimeSpan.FromSeconds(StayOnTopTimerIntervalInSeconds).TotalMilliseconds);
         _stayOnTopTimer.Elapsed += handleStayOnTopTimerOnElapsed;
 
-        _waitForBeamerTimer = new TimerType(TimeSpan.FromSeconds(WaitForBeamerTimerIntervalInSeconds).TotalMilliseconds);
+        _waitForBeamerTimer = new Timer(TimeSpan.FromSeconds(WaitForBeamerTimerIntervalInSeconds).TotalMilliseconds);
         _waitForBeamerTimer.Elapsed += handleWaitForBeamerTimerOnElapsed;
         _waitForBeamerTimer.Start();
 
@@ -172,7 +170,7 @@ public partial class BeamerUtilityWindow
     /// </summary>
     /// <param name="sender">afzender</param>
     /// <param name="e">event eigenschappen</param>
-    private void handleStayOnTopTimerOnElapsed(object? sender, TimerElapsedEventArgs e)
+    private void handleStayOnTopTimerOnElapsed(object? sender, ElapsedEventArgs e)
     {
         // Dit event handler wordt (soms) aangeroepen als de _stayOnTopTimer al gestopt is
         if (_stayOnTopTimer == null || IsVisible || _isCloseMessageBoxOpen)
@@ -209,7 +207,7 @@ public partial class BeamerUtilityWindow
     /// </summary>
     /// <param name="sender">afzender</param>
     /// <param name="e">event eigenschappen</param>
-    private void handleWaitForBeamerTimerOnElapsed(object? sender, TimerElapsedEventArgs? e)
+    private void handleWaitForBeamerTimerOnElapsed(object? sender, ElapsedEventArgs? e)
     {
         // Dit event handler wordt (soms) aangeroepen als de _waitForBeamerTimer al gestopt is
         if (_waitForBeamerTimer == null || _isCloseMessageBoxOpen || !hasSecondaryScreen())
