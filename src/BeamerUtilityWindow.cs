@@ -49,11 +49,10 @@ public partial class BeamerUtilityWindow
 
         // Hyperlink met event handler voor het tonen van details
         var hyperlink = new Hyperlink();
-        // ReSharper disable once AssignNullToNotNullAttribute
         hyperlink.Click += handleSettingsHyperlinkOnClick;
         hyperlink.Inlines.Add(new Run { Text = "Instellingen" });
 
-        // Voeg de hyperlink toe aan de InfoTextBlock
+        // Voeg de hyperlink toe aan de SettingsTextBlock
         SettingsTextBlock.Inlines.Add(hyperlink);
 
         // Hyperlink met event handler voor het openen van de url
@@ -107,7 +106,7 @@ public partial class BeamerUtilityWindow
     }
 
     /// <summary>
-    /// VEvent handler voor het sluiten van de window
+    /// Event handler voor het sluiten van de window
     /// </summary>
     /// <param name="sender">afzender</param>
     /// <param name="e">event eigenschappen</param>

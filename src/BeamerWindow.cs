@@ -41,7 +41,6 @@ public partial class BeamerWindow
         }
     }
 
-    // ReSharper disable once ParameterTypeCanBeEnumerable.Global
     public void SetPosition(Screen? secondaryScreen)
     {
         if (secondaryScreen == null)
